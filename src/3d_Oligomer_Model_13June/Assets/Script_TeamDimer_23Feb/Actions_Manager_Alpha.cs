@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Actions_Manager_Alpha : MonoBehaviour
+{
+    
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class BT_Manager_Alpha : MonoBehaviour
+{
+    
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Bond1_Sense_Alpha : MonoBehaviour
+{
+
+}

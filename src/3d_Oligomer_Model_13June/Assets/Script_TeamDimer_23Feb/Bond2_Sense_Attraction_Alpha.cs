@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Bond2_Sense_Attraction_Alpha : MonoBehaviour
+{
+
+}

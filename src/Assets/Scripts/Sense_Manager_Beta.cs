@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class Sense_Manager_Beta : MonoBehaviour
+{
+    public GameObject Bond1_Sense_Obj;
+    public GameObject Bond2_Sense_Obj;
+    public GameObject Body_Sense_Obj;
+    public GameObject State_Manager_Obj;
+    public Bond1_Sense_Beta Bond1_Sense;
+    public Bond2_Sense_Beta Bond2_Sense;
+    public Body_Sense_Beta Body_Sense;
+    public States_Manager_Beta State_Manager;
+
+
+    private void Awake()
+    {
+        Bond1_Sense = Bond1_Sense_Obj.GetComponent<Bond1_Sense_Beta>();
+        Bond2_Sense = Bond2_Sense_Obj.GetComponent<Bond2_Sense_Beta>();
+        Body_Sense = Body_Sense_Obj.GetComponent<Body_Sense_Beta>();
+        State_Manager = State_Manager_Obj.GetComponent<States_Manager_Beta>();
+    }
+}
