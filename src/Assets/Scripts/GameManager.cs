@@ -100,7 +100,7 @@ public class GameManager : MonoBehaviour
 
         saveFilePath = sr.ReadLine();
         saveFileName = sr.ReadLine();
-        saveFileNamePath = saveFilePath + "\\" + saveFileName;
+        saveFileNamePath = Path.Combine(saveFilePath, saveFileName);
 
         sw.WriteLine("ConfigComplete");
 
