@@ -64,6 +64,7 @@ public class TrialInitialize : MonoBehaviour
         b4_Prob = gameManager.b4_Prob;
         b3_Prob = gameManager.b3_Prob;
         b1_Prob = gameManager.b1_Prob;
+        maxBreakIter = gameManager.maxBreakIter;
 
         if (!testMode){
             int dimers = dimerCount;
