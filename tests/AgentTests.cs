@@ -23,10 +23,13 @@ public class AgentTests
     }
 
     // The scene's monomers: the beta (1) above an alpha (0), an alpha (2) above another (3). The upper one of
-    // each pair bonds at its site 1 to the lower one's site 2, drawn there in a straight line in test mode.
+    // each pair bonds at its site 1 to the lower one's site 2, drawn there in a straight line in test mode;
+    // a lower alpha bonds back at its site 2, as only alpha sites are sensed.
     [Theory]
     [InlineData(1, 0, true)]
     [InlineData(1, 0, false)]
+    [InlineData(2, 3, true)]
+    [InlineData(2, 3, false)]
     public void MonomerWalksUnlessInTestModeAndBondsToTheClosestAlphaSite(int monomer, int partner, bool testMode)
     {
         using var trial = new Trial(testMode);
@@ -41,6 +44,8 @@ public class AgentTests
         GameObject site = state.bondsDetectedAt1List[0];
         Assert.Same(trial.scene.monomers[partner].GetComponent<States_Manager_Alpha>().bond2_Obj, site);
         Assert.NotNull(site.GetComponent<FixedJoint>());
+        var lower = trial.scene.monomers[partner].GetComponent<States_Manager_Alpha>();
+        Assert.Equal(obj.name == "Alpha", lower.bonding2f && lower.bondsDetectedAt2List[0] == state.bond1_Obj);
     }
 
     [Fact]
