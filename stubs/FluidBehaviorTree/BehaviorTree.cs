@@ -35,31 +35,40 @@ namespace CleverCrow.Fluid.BTs.Tasks
         public readonly List<TaskBase> Children = new List<TaskBase>();
     }
 
-    // Ticks its children in order and stops at the first that is not Success, returning that.
-    public class Sequence : CompositeBase
+    // Ticks its children in order and stops at the first whose status is not passOn, returning that.
+    public abstract class OrderedComposite : CompositeBase
     {
+        readonly TaskStatus passOn;
+
+        protected OrderedComposite(TaskStatus passOn)
+        {
+            this.passOn = passOn;
+        }
+
         public override TaskStatus Update()
         {
             foreach (TaskBase child in Children)
             {
                 TaskStatus status = child.Update();
-                if (status != TaskStatus.Success) return status;
+                if (status != passOn) return status;
             }
-            return TaskStatus.Success;
+            return passOn;
         }
     }
 
-    // Ticks its children in order and stops at the first that is not Failure, returning that.
-    public class Selector : CompositeBase
+    // Stops at the first child that is not Success.
+    public class Sequence : OrderedComposite
     {
-        public override TaskStatus Update()
+        public Sequence() : base(TaskStatus.Success)
         {
-            foreach (TaskBase child in Children)
-            {
-                TaskStatus status = child.Update();
-                if (status != TaskStatus.Failure) return status;
-            }
-            return TaskStatus.Failure;
+        }
+    }
+
+    // Stops at the first child that is not Failure.
+    public class Selector : OrderedComposite
+    {
+        public Selector() : base(TaskStatus.Failure)
+        {
         }
     }
 
