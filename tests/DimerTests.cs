@@ -71,7 +71,7 @@ public class DimerTests
     [Fact]
     public void BondedDimersOnNeighbouringGammasBondLaterally()
     {
-        using var trial = new Trial(false, "dimerCount=2");
+        using var trial = new Trial(false, "dimerCount=2", "brownForceMax=300");
         trial.Steps(1);
         States_Manager_Dimer[] dimers = Trial.All<States_Manager_Dimer>("Dimer");
         for (int i = 0; i < 2; i++)
@@ -87,6 +87,11 @@ public class DimerTests
         Assert.Equal(new[] { true, false, false, true }, new[] { dimers[0].bond3Dimer_Status, dimers[0].bond4Dimer_Status,
             dimers[1].bond3Dimer_Status, dimers[1].bond4Dimer_Status });
         Assert.False(dimers[0].bond3_Obj.activeSelf);
+        trial.Steps(100);
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.True(Vector3.Distance(trial.scene.gammas[i].transform.position + new Vector3(0f, 75f, 0f), dimers[i].transform.position) < 0.01f);
+        }
     }
 
     [Fact]

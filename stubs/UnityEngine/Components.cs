@@ -63,10 +63,20 @@ namespace UnityEngine
             }
         }
 
+        // The body that this joint moves this step, or null.
+        internal Rigidbody Held
+        {
+            get
+            {
+                Rigidbody body = GetComponent<Rigidbody>();
+                return body != null && !body.isKinematic && connected != null && connected.gameObject.activeInHierarchy ? body : null;
+            }
+        }
+
         internal void Hold()
         {
-            Rigidbody body = GetComponent<Rigidbody>();
-            if (body != null && !body.isKinematic && connected != null && connected.gameObject.activeInHierarchy)
+            Rigidbody body = Held;
+            if (body != null)
             {
                 body.position = connected.position + offset;
                 body.velocity = connected.velocity;

@@ -141,10 +141,19 @@ namespace UnityEngine
             {
                 body.Step(Time.fixedDeltaTime);
             }
-            foreach (FixedJoint joint in Active<FixedJoint>())
+            // Each jointed body is placed once, from a connected body already in place this step, outward from the
+            // bodies that no joint moves; joints in a loop with nothing placed are held in the order they were made.
+            var joints = Active<FixedJoint>().Where(j => j.Held != null).ToList();
+            var placed = new HashSet<Rigidbody>(Active<Rigidbody>().Where(b => !joints.Any(j => j.Held == b)));
+            FixedJoint next;
+            while ((next = joints.FirstOrDefault(j => placed.Contains(j.connectedBody))) != null)
             {
-                joint.Hold();
+                Rigidbody body = next.Held;
+                next.Hold();
+                placed.Add(body);
+                joints.RemoveAll(j => j.Held == body);
             }
+            joints.ForEach(j => j.Hold());
             Triggers();
         }
 
