@@ -143,17 +143,17 @@ namespace UnityEngine
             }
             // Each jointed body is placed once, from a connected body already in place this step, outward from the
             // bodies that no joint moves; joints in a loop with nothing placed are held in the order they were made.
-            var joints = Active<FixedJoint>().Where(j => j.Held != null).ToList();
-            var placed = new HashSet<Rigidbody>(Active<Rigidbody>().Where(b => !joints.Any(j => j.Held == b)));
-            FixedJoint next;
-            while ((next = joints.FirstOrDefault(j => placed.Contains(j.connectedBody))) != null)
+            var joints = Active<FixedJoint>().Select(j => (joint: j, body: j.Held)).Where(p => p.body != null).ToList();
+            var moved = new HashSet<Rigidbody>(joints.Select(p => p.body));
+            var placed = new HashSet<Rigidbody>(Active<Rigidbody>().Where(b => !moved.Contains(b)));
+            (FixedJoint joint, Rigidbody body) next;
+            while ((next = joints.FirstOrDefault(p => placed.Contains(p.joint.connectedBody))).joint != null)
             {
-                Rigidbody body = next.Held;
-                next.Hold();
-                placed.Add(body);
-                joints.RemoveAll(j => j.Held == body);
+                next.joint.Hold();
+                placed.Add(next.body);
+                joints.RemoveAll(p => p.body == next.body);
             }
-            joints.ForEach(j => j.Hold());
+            joints.ForEach(p => p.joint.Hold());
             Triggers();
         }
 
