@@ -82,6 +82,9 @@ sealed class Trial : IDisposable
 
     public static void Wait(Func<bool> condition) => Assert.True(SpinWait.SpinUntil(condition, 10000));
 
+    // Closes the pipe as a controller that goes without sending Quit.
+    public void Close() => pipe.Dispose();
+
     public void Dispose()
     {
         try

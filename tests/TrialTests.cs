@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -47,6 +49,15 @@ public class TrialTests
         Trial.Wait(() => game.appQuitF);
         trial.Steps(1);
         Assert.True(Player.Quitting);
+    }
+
+    [Fact]
+    public void ControllerThatClosesThePipeWithoutQuitEndsThePauseThread()
+    {
+        var trial = new Trial(true);
+        var thread = (Thread)typeof(GameManager).GetField("pauseHandleThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(trial.game);
+        trial.Close();
+        Assert.True(thread.Join(10000));
     }
 
     [Fact]

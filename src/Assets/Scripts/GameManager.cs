@@ -121,6 +121,9 @@ public class GameManager : MonoBehaviour
         while (true){
             
             currentState = sr.ReadLine();
+            if (currentState == null){  // the controller has closed the pipe
+                break;
+                }
 
             if (currentState == "Pause"){
                 pauseF = true;
