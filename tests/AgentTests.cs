@@ -48,6 +48,23 @@ public class AgentTests
         Assert.Equal(obj.name == "Alpha", lower.bonding2f && lower.bondsDetectedAt2List[0] == state.bond1_Obj);
     }
 
+    // A site that already holds a joint from an earlier bond keeps that joint as it was when a new bond forms there.
+    [Theory]
+    [InlineData(1, 0)]
+    [InlineData(2, 3)]
+    public void NewBondLeavesTheEarlierJointOfItsSiteAsItWas(int monomer, int partner)
+    {
+        using var trial = new Trial(true);
+        dynamic state = trial.scene.monomers[monomer].GetComponent<MonoBehaviour>();
+        var earlier = trial.scene.monomers[partner].GetComponent<States_Manager_Alpha>().bond2_Obj.AddComponent<FixedJoint>();
+        Rigidbody other = trial.scene.monomers[3 - monomer].GetComponent<Rigidbody>();
+        earlier.connectedBody = other;
+        trial.StepUntil(() => state.bonding1f, 100);
+
+        Assert.Same(other, earlier.connectedBody);
+        Assert.True(earlier.enablePreprocessing);
+    }
+
     [Fact]
     public void ArrowKeysOrbitTheCameraAroundTheFrameAndSpacePutsItBack()
     {

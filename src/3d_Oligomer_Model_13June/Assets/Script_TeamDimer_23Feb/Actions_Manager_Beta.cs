@@ -53,9 +53,9 @@ public class Actions_Manager_Beta : MonoBehaviour
             thisBond = Bond2_Obj;
             state_Manager.bonding2f = true;
         }
-        otherMonomer.AddComponent<FixedJoint>();
-        otherMonomer.GetComponent<FixedJoint>().connectedBody = thisBond.GetComponent<Rigidbody>();
-        otherMonomer.GetComponent<FixedJoint>().enablePreprocessing = false;
+        FixedJoint bondJoint = otherMonomer.AddComponent<FixedJoint>();
+        bondJoint.connectedBody = thisBond.GetComponent<Rigidbody>();
+        bondJoint.enablePreprocessing = false;
         Debug.Log("Bond Formed");
     }
 }
